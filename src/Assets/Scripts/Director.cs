@@ -185,7 +185,7 @@ public class Director : MonoBehaviour {
 	void Update() { 
 		if (Input.GetKeyDown(KeyCode.Q))
 		{
-			
+			qPressed = true;
 		}
 	}
 

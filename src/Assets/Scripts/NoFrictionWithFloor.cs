@@ -2,7 +2,7 @@ using UnityEngine;
 
 public class NoFrictionWithFloor : MonoBehaviour {
 
-    GameObject otherObject;
+    public GameObject otherObject;
 
 	void Start () {
 		Physics.IgnoreCollision(collider, otherObject.collider);

@@ -79,7 +79,7 @@ public class Animator : MonoBehaviour
 	private float triggeredTime;
 	
 	
-	public enum StateID { eVoid = -1, eNormal, eAttack, eFixed = 4, eContinue_Normal, eSleep, eWake, eGoToSleep, eRunFromStraw, eFallFromCeiling, eStart, eStepTowardsStraw, eToCursePoint1, eToCursePoint2, eWait, eTakeHit, eDie, eAICombat, eAIRunToPosition, eAIRunToOpponent, eRangeAttack, ePrepareRangeAttack, eAILineUpWithOpponent, eCrateBreak, eGetCoin, eGotoChest, eGotoBookcase, eGotoDoor, eGoThroughDoor, eExit, eGetUp, eLand, eGrab, eGrabDone };
+	public enum StateID { eVoid = -1, eNormal, eAttack, eFixed = 4, eContinue_Normal, eSleep, eWake, eGoToSleep, eRunFromStraw, eFallFromCeiling, eStart, eStepTowardsStraw, eToCursePoint1, eToCursePoint2, eWait, eTakeHit, eDie, eAICombat, eAIRunToPosition, eAIRunToOpponent, eRangeAttack, ePrepareRangeAttack, eAILineUpWithOpponent, eCrateBreak, eGetCoin, eGotoChest, eGotoBookcase, eGotoDoor, eGoThroughDoor, eExit, eGetUp, eLand, eGrab, eGrabDone, eStand = eNormal };
 	public StateID initState;
 	
 	private ParticleSystem stopParticles;
