@@ -185,7 +185,7 @@ public static class Level
         rezzer.consoleText5 = new[] { "ADVENTURER ESCAPED WITH THE LOOT.", "THE VESSEL WINS.", "INSERT COIN" };
 
         foreach (var field in typeof(GameAudio).GetFields())
-            if (field.FieldType == typeof(AudioClip)) field.SetValue(audio, new AudioClip { name = field.Name, length = 2 });
+            if (field.FieldType == typeof(AudioClip)) field.SetValue(audio, new AudioClip { name = field.Name, length = field.Name.EndsWith("Music") ? 30 : 2 });
         audio.bookcaseMove = new[] { new AudioClip { name = "bookcaseMove1", length = 1 }, new AudioClip { name = "bookcaseMove2", length = 1 } };
         audio.backgroundMusicFadeIn = Curve(0, 1, 2, 0, 1);
         audio.backgroundMusicFadeInTime = 5;
