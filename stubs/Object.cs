@@ -113,7 +113,6 @@ namespace UnityEngine
 
         public Collider collider => gameObject.collider;
         public Rigidbody rigidbody => gameObject.rigidbody;
-        public Renderer renderer => gameObject.renderer;
         public ParticleSystem particleSystem => gameObject.particleSystem;
     }
 

@@ -15,7 +15,7 @@ public class JobTests
         var rezzer = GameObject.Find("Master").GetComponent<Rezzer>();
         InOrder(log, rezzer.consoleText1.Concat(rezzer.list.Select(o => "    " + o.name)).Concat(rezzer.consoleText2)
             .Select(line => line.StartsWith("*") ? "Terminal> \n" : "Terminal> " + line + "\n").ToArray());
-        Assert.Contains("Terminal> Player skill level option >>>" + Director.inst.DifficultyName() + "<<<", log);
+        Assert.Equal("Player skill level option >>>" + Director.inst.DifficultyName() + "<<<", rezzer.consoleText2[6]);
         Assert.Null(GameObject.Find("Console"));
         Assert.All(rezzer.list, o => Assert.Same(o, GameObject.Find(o.name)));
         Assert.True(Monsty.inputEnabled);

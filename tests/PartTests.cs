@@ -47,7 +47,7 @@ public class PartTests
     public void SpriteFramesAdvanceAndEntriesSwitchToTheirEndState()
     {
         Play(1, SkipIntro, 1.2f);
-        var material = Monsty.renderer.material;
+        var material = Monsty.gameObject.renderer.material;
         Assert.Equal("MonstySleep", material.name);
         var frame = material.mainTextureOffset;
         Run(0.5f);
@@ -69,7 +69,7 @@ public class PartTests
         Assert.Equal(Animator.StateID.eNormal, Monsty.state);
         Assert.Equal(0.6f, Time.time - woken, 1);
         Run(0.04f);
-        Assert.Equal("MonstyWalk", Monsty.renderer.material.name);
+        Assert.Equal("MonstyWalk", Monsty.gameObject.renderer.material.name);
     }
 
     [Fact]
