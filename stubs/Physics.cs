@@ -67,6 +67,9 @@ namespace UnityEngine
             return null;
         }
 
+        // Messages go to the object that holds the collider's body, else to the collider's own.
+        static GameObject Owner(Collider c) => Body(c) ? Body(c).gameObject : c.gameObject;
+
         static bool Overlap(BoxCollider a, BoxCollider b)
         {
             Vector3 d = a.transform.position + a.center - b.transform.position - b.center, s = (a.size + b.size) / 2;
@@ -95,7 +98,7 @@ namespace UnityEngine
                     if (ra == rb || ignored.Contains((a, b)) || !Overlap(a, b)) continue;
                     now.Add((a, b));
                     bool enter = !touching.Contains((a, b));
-                    GameObject ga = ra ? ra.gameObject : a.gameObject, gb = rb ? rb.gameObject : b.gameObject;
+                    GameObject ga = Owner(a), gb = Owner(b);
                     if (a.isTrigger || b.isTrigger)
                     {
                         Player.Message(ga, enter ? "OnTriggerEnter" : "OnTriggerStay", b);
@@ -110,8 +113,8 @@ namespace UnityEngine
             foreach (var (a, b) in touching.Except(now))
                 if ((a.isTrigger || b.isTrigger) && a.alive && b.alive && a.enabled && b.enabled && a.gameObject.activeInHierarchy && b.gameObject.activeInHierarchy)
                 {
-                    Player.Message(Body(a) ? Body(a).gameObject : a.gameObject, "OnTriggerExit", b);
-                    Player.Message(Body(b) ? Body(b).gameObject : b.gameObject, "OnTriggerExit", a);
+                    Player.Message(Owner(a), "OnTriggerExit", b);
+                    Player.Message(Owner(b), "OnTriggerExit", a);
                 }
             touching = now;
         }
