@@ -47,6 +47,13 @@ public class JobTests
         var log = Run(1, () => (round = GameObject.Find("MeleeRound(Clone)")) != null);
         Assert.Contains("sound: monstyAttack", log);
         Assert.True(round.rigidbody.velocity.x > 0);
+
+        // Without a StopParticles child, walking and running still work.
+        Level.Build(1);
+        GameObject.Find("Characters/Monsty/StopParticles").transform.parent = null;
+        var walked = Capture(() => Program.Play(new StringReader(SkipIntro + "1.5 Right\n2.8\n"), 3.4f));
+        Assert.DoesNotContain("exception", walked);
+        Assert.Contains("Switch Anim --> " + Animator.AnimID.eAnimRun, walked);
     }
 
     [Fact]

@@ -22,6 +22,30 @@ public class RuleTests
         Round(Vessel.meleeRound, Vessel, Monsty.gameObject);
         var log = Run(0.3f);
         Assert.Equal(1, Count(log, "HIT "));
+
+        var stray = (GameObject)Object.Instantiate(Vessel.meleeRound); // no owner
+        stray.transform.position = Monsty.transform.position;
+        log = Run(0.1f);
+        Assert.Contains("HIT Monsty", log);
+        Assert.DoesNotContain("exception", log);
+        Run(4);
+        Assert.False(stray);
+    }
+
+    [Fact]
+    public void TheAIKeepsAFreshRunTargetForFourSeconds()
+    {
+        Play(1, SkipIntro, 1.2f);
+        Vessel.maxVelocity = 0; // it can't move, and every target is far from x = 100
+        Vessel.transform.position = new Vector3(100, 0, -90);
+        Vessel.state = Animator.StateID.eAIRunToPosition;
+        var target = Vessel.runTarget;
+        Run(4.1f);
+        Assert.NotEqual(target, Vessel.runTarget);
+        target = Vessel.runTarget;
+        Run(1);
+        Assert.Equal(target, Vessel.runTarget);
+        Assert.Equal(Animator.StateID.eAIRunToPosition, Vessel.state);
     }
 
     [Fact]

@@ -47,9 +47,9 @@ public class WeaponRound : MonoBehaviour {
             }
         }
 
-        if (owner.name == "Vessel" && type == "Melee")
+        if (owner != null && owner.name == "Vessel" && type == "Melee")
             GameAudio._.VesselAttackHit();
-        if (owner.name == "Monsty" && type == "Melee")
+        if (owner != null && owner.name == "Monsty" && type == "Melee")
             GameAudio._.MonstyAttackHit();
         
         if(c.gameObject.name == "Vessel"){

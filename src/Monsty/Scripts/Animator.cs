@@ -373,7 +373,7 @@ public class Animator : MonoBehaviour
 			} 
 			break;
 		case AnimID.eAnimWalk:
-			stopParticles.enableEmission = false;
+			if(stopParticles) stopParticles.enableEmission = false;
 			if(rigidbody.velocity.magnitude > animations[(int)AnimID.eAnimWalk].speed){
 					newAnim = AnimID.eAnimRun;
 			} 
@@ -385,7 +385,7 @@ public class Animator : MonoBehaviour
 			
 			if(movement.magnitude < .1f && rigidbody.velocity.magnitude > 7){
 				newAnim = AnimID.eStop;
-				stopParticles.enableEmission = true;
+				if(stopParticles) stopParticles.enableEmission = true;
 			}else
 			
 			if(rigidbody.velocity.magnitude < animations[(int)AnimID.eAnimWalk].speed)
@@ -614,6 +614,7 @@ public class Animator : MonoBehaviour
 		case StateID.eAIRunToPosition:
 			if(Time.time - lastStateChangeTime > 4f){
 				runTarget = GetRandomPointInPlayfield();
+				lastStateChangeTime = Time.time;
 			}
 			if(RunTo(runTarget, opponent.transform.position, 20f)){
 				state = StateID.eAICombat;
