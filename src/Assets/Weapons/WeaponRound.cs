@@ -21,9 +21,9 @@ public class WeaponRound : MonoBehaviour {
     void StopParticleEmission(){
         Transform particles = transform.FindChild("particles");
         if(particles != null){
-            GameObject children = particles.gameObject as GameObject;
+            GameObject children = particles.gameObject;
             for(int i = 0; i < children.transform.childCount; i++){
-                GameObject particle = children.transform.GetChild(i).gameObject as GameObject;
+                GameObject particle = children.transform.GetChild(i).gameObject;
                 particle.particleEmitter.emit = false;
             }
         }

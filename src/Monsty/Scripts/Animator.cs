@@ -428,7 +428,7 @@ public class Animator : MonoBehaviour
 				
 			}
 			currentFlip = newFlip;
-			animObject.renderer.material = (Material)animations[(int)currentAnim].mat;
+			animObject.renderer.material = animations[(int)currentAnim].mat;
 			animObject.renderer.material.mainTextureScale = new Vector2(1f/(animations[(int)currentAnim].columns), 1f/(animations[(int)currentAnim].rows));
 			if(currentFlip) {
 				transform.rotation = Quaternion.AngleAxis(0f, new Vector3(0, 1, 0));
@@ -439,7 +439,7 @@ public class Animator : MonoBehaviour
 			
 		}
 		
-		Anim a = (Anim)animations[(int)currentAnim];
+		Anim a = animations[(int)currentAnim];
 		
 		if(animations[(int)currentAnim].syncMotion){
 			cycle += a.feetSync * rigidbody.velocity.magnitude;
